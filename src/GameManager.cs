@@ -179,6 +179,7 @@ public class GameManager : MonoBehaviour
         Debug.Log("Done");
         TutorialUI.SetActive(false);
         SaveDataManager.SaveData("ShowTutorial", false);
+        ShowTutorial = false;
         ProcessPlay();
     }
 

@@ -175,7 +175,7 @@ public class LevelManager : MonoBehaviour
     }
     void Update()
     {
-        if (GameManager.instance.currentGameState == GameManager.GameState.gameing)
+        if (GameManager.instance.currentGameState == GameManager.GameStates.Playing)
         {
 
 
@@ -232,6 +232,18 @@ public class LevelManager : MonoBehaviour
 
     private void CheckPCControls()
     {
+        if (Input.GetKeyDown(KeyCode.Space))
+        {
+            CheckCut();
+        }
+        if (Input.GetKeyDown(KeyCode.LeftArrow))
+        {
+            TurnLeft();
+        }
+        if (Input.GetKeyDown(KeyCode.RightArrow))
+        {
+            TurnRight();
+        }
     }
 
 
@@ -244,7 +256,7 @@ public class LevelManager : MonoBehaviour
 
     private void OnTap()
     {
-        if (GameManager.instance.currentGameState == GameManager.GameState.gameing)
+        if (GameManager.instance.currentGameState == GameManager.GameStates.Playing)
         {
             CheckCut();
         }
@@ -252,7 +264,7 @@ public class LevelManager : MonoBehaviour
 
     private void OnSwipeLeft()
     {
-        if (GameManager.instance.currentGameState == GameManager.GameState.gameing)
+        if (GameManager.instance.currentGameState == GameManager.GameStates.Playing)
         {
             TurnLeft();
         }
@@ -260,7 +272,7 @@ public class LevelManager : MonoBehaviour
 
     private void OnSwipeRight()
     {
-        if (GameManager.instance.currentGameState == GameManager.GameState.gameing)
+        if (GameManager.instance.currentGameState == GameManager.GameStates.Playing)
         {
             TurnRight();
         }
