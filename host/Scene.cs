@@ -100,6 +100,7 @@ public class Scene
         game.VolumeImage = Make<Image>("Volume", game.SettingsContent.transform);
         game.VolumeImageOn = new Sprite { name = "on" };
         game.VolumeImageOFF = new Sprite { name = "off" };
+        game.VolumeImage.sprite = game.VolumeImageOn;
         game.GameoverChoppioAnim = Make<Animator>("GameoverChoppie", gameover.transform);
 
         game.BackgroundSlider = Make<Slider>("Bar", inGame.transform);

@@ -18,7 +18,7 @@ namespace UnityEngine
     {
         /// <summary>Settable here so that tests keep their saved data apart.</summary>
         public static string persistentDataPath { get; set; } =
-            System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "log-chopper");
+            System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "log-chopper");
 
         public static void OpenURL(string url) { Console.WriteLine("(opens " + url + ")"); }
     }
