@@ -19,14 +19,13 @@ namespace UnityEngine.UI
         public Sprite sprite;
     }
 
-    /// <summary>The value is kept within minValue..maxValue, also when maxValue changes.</summary>
+    /// <summary>The value is kept within minValue (0) and maxValue, also when maxValue changes.</summary>
     public class Slider : MonoBehaviour
     {
-        float min, max = 1, current;
+        float max = 1, current;
 
-        public float minValue { get { return min; } set { min = value; this.value = current; } }
         public float maxValue { get { return max; } set { max = value; this.value = current; } }
-        public float value { get { return current; } set { current = Math.Clamp(value, min, max); } }
+        public float value { get { return current; } set { current = Math.Clamp(value, 0, max); } }
     }
 
     public class Button : MonoBehaviour

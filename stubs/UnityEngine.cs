@@ -108,7 +108,6 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float deltaTime { get; private set; }
         public static float time => (float)scaled;
-        public static float unscaledTime => (float)real;
 
         internal static void Reset()
         {

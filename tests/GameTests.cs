@@ -319,7 +319,7 @@ public class GameTests : IDisposable
         s.Run("click Pause");
         s.Run("click Restart");
         Assert.Contains("countdown 3 | hearts 3 | bar 100.0/100 green on yellow | rush 0.0/200", s.Run("wait 0.1"));
-        Assert.Empty(Resources.FindObjectsOfTypeAll<Circle>().Where(c => c.gameObject.activeInHierarchy));
+        Assert.DoesNotContain(Resources.FindObjectsOfTypeAll<Circle>(), c => c.gameObject.activeInHierarchy);
         Assert.Contains("Score: 0 | hearts 3", s.Run("wait 6"));
         Assert.Contains(riding, Level.HitPointCirlesInGame);
         Assert.All(Level.HitPointCirlesInGame, c => Assert.True(c.gameObject.activeSelf));
