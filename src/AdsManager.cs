@@ -14,8 +14,8 @@ public class AdsManager : MonoBehaviour {
 
     public void ShowAd(System.Action callbackOnadsComplete = null)
     {
-        // When no ad is ready, nothing happens and the callback is never called.
-        if (Advertisement.IsReady("rewardedVideo"))
+        // When no ad is ready, the callback is called right away.
+        if (Advertisement.IsReady("video"))
         {
             var options = new ShowOptions { resultCallback = HandleShowResult };
             Advertisement.Show("video", options);
@@ -23,6 +23,10 @@ public class AdsManager : MonoBehaviour {
             // result.
             Time.timeScale = 0;
             CallbackOnadsComplete = callbackOnadsComplete;
+        }
+        else if (callbackOnadsComplete != null)
+        {
+            callbackOnadsComplete();
         }
     }
 

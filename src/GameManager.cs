@@ -253,13 +253,13 @@ public class GameManager : MonoBehaviour
 
         if (CheckAds())
         {
+            // Wait stops the Reset state from calling PressPlay again every frame while the ad
+            // runs. The ad callback starts the round, right away when no ad is ready.
+            currentGameState = GameStates.Wait;
             AdsManager.Instance.ShowAd(delegate
             {
                 ProcessPlay();
             });
-            // Wait stops the Reset state from calling PressPlay again every frame while the ad
-            // runs. The ad callback starts the round.
-            currentGameState = GameStates.Wait;
 
         }
         else

@@ -43,6 +43,7 @@ public class Heart : MonoBehaviour
             StopCoroutine(DisableStore);
         }
         RGB2.isKinematic = true;
+        RGB2.velocity = Vector2.zero;
         transform.position = StartingPos;
         HeartImage.enabled = true;
     }

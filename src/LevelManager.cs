@@ -46,7 +46,7 @@ public class LevelManager : MonoBehaviour
     public Gradient ColoredGradient;
     [HideInInspector]
     public Gradient RushColoredGradient;
-    private Coroutine CutStore;
+    private List<Coroutine> CutStore = new List<Coroutine>();
     private Vector3 LogStartingPos;
     private Quaternion LogStartingRot;
     private Vector3 LogStartingScale;
@@ -157,10 +157,8 @@ public class LevelManager : MonoBehaviour
         }
 
 
-        if (CutStore != null)
-        {
-            StopCoroutine(CutStore);
-        }
+        CutStore.ForEach((Cut) => { StopCoroutine(Cut); });
+        CutStore.Clear();
 
         HitPointCirlesInGame = new List<Circle>();
         log.transform.position = LogStartingPos;
@@ -376,7 +374,7 @@ public class LevelManager : MonoBehaviour
         }
         if (CutDelay > 0)
         {
-            CutStore = StartCoroutine(CutWithDelay());
+            CutStore.Add(StartCoroutine(CutWithDelay()));
         }
         else
         {
@@ -520,11 +518,11 @@ public class LevelManager : MonoBehaviour
         isRush = false;
         UpdateSpeed(SpeedBeforeRush);
         RushModeSlider.value = 0;
-        if (RushModeSlider.maxValue < 600)
+        if (RushModeCurrentValue < 600)
         {
             RushModeCurrentValue += 100;
-            RushModeSlider.maxValue = RushModeCurrentValue;
         }
+        RushModeSlider.maxValue = RushModeCurrentValue;
 
         HitPointCirlesInGame.ForEach((HP) => { HP.UpdateRushCircle(isRush, ColoredGradient); });
     }

@@ -108,6 +108,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public bool isKinematic;
+        public Vector2 velocity;
     }
 
     public struct Bounds

@@ -10,6 +10,8 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
+        public static Vector2 zero => new Vector2(0, 0);
+
         public static float Distance(Vector2 a, Vector2 b)
         {
             return N.Vector2.Distance(new N.Vector2(a.x, a.y), new N.Vector2(b.x, b.y));

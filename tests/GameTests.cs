@@ -314,12 +314,15 @@ public class GameTests : IDisposable
     {
         StartFirstRound();
         Chop(false);
+        var fallen = Game.Hearts[2].GetComponent<Rigidbody2D>();
+        fallen.velocity = new Vector2(0, -4); // what gravity gives the falling heart; the stand-in has no physics
         var riding = Chop(true, -2);
         s.Run("tap");
         s.Run("click Pause");
         s.Run("click Restart");
         Assert.Contains("countdown 3 | hearts 3 | bar 100.0/100 green on yellow | rush 0.0/200", s.Run("wait 0.1"));
         Assert.DoesNotContain(Resources.FindObjectsOfTypeAll<Circle>(), c => c.gameObject.activeInHierarchy);
+        Assert.Equal(Vector2.zero, fallen.velocity);
         Assert.Contains("Score: 0 | hearts 3", s.Run("wait 6"));
         Assert.Contains(riding, Level.HitPointCirlesInGame);
         Assert.All(Level.HitPointCirlesInGame, c => Assert.True(c.gameObject.activeSelf));
