@@ -95,11 +95,11 @@ public class LevelManager : MonoBehaviour
         LogStartingPos = log.transform.position;
         LogStartingRot = log.transform.rotation;
         LogStartingScale = log.transform.localScale;
-        MinMaxRangeBetweenEachHitPointTemp = MinMaxRangeBetweenEachHitPoint;
+        StartingMinMaxRangeBetweenEachHitPoint = MinMaxRangeBetweenEachHitPoint;
 
 
     }
-    private Vector2 MinMaxRangeBetweenEachHitPointTemp;
+    private Vector2 StartingMinMaxRangeBetweenEachHitPoint;
 
     private Gradient GenColorGradient(Gradient AnyDrawPercentage, Color BC, Color SecondaryColor)
     {
@@ -167,7 +167,7 @@ public class LevelManager : MonoBehaviour
         currentRotation = log.transform.rotation;
 
         VirtualCircleGenerationPoint.transform.position = new Vector3(log.transform.localPosition.x + log.transform.localScale.y, log.transform.localPosition.y, log.transform.localPosition.z);
-        MinMaxRangeBetweenEachHitPoint = MinMaxRangeBetweenEachHitPointTemp;
+        MinMaxRangeBetweenEachHitPoint = StartingMinMaxRangeBetweenEachHitPoint;
 
         VirtualCircleGenerationPoint.Init();
     }
@@ -222,7 +222,7 @@ public class LevelManager : MonoBehaviour
         MoveLog();
         if (log.transform.localPosition.x + log.transform.localScale.y < 30)
         {
-            Expend();
+            Extend();
         }
 
         GenerateHitPoints();
@@ -306,15 +306,15 @@ public class LevelManager : MonoBehaviour
 
     public IEnumerator RotateToDir(Transform trans, Quaternion StartPoint, Quaternion EndPoint)
     {
-        float DotProduct = Quaternion.Angle(trans.rotation, EndPoint);
+        float Angle = Quaternion.Angle(trans.rotation, EndPoint);
         float t = 0;
-        while (DotProduct > 0.1f)
+        while (Angle > 0.1f)
         {
 
             t += Time.deltaTime;
             trans.rotation = Quaternion.Slerp(StartPoint, EndPoint, t * TurnSpeed);
 
-            DotProduct = Quaternion.Angle(trans.rotation, EndPoint);
+            Angle = Quaternion.Angle(trans.rotation, EndPoint);
             yield return new WaitForEndOfFrame();
 
         }
@@ -354,7 +354,7 @@ public class LevelManager : MonoBehaviour
     }
 
 
-    private void Expend()
+    private void Extend()
     {
         float LogStartPoint = log.transform.localPosition.x - log.transform.localScale.y;
         Vector3 LogScale = log.transform.localScale;
