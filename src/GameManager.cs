@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviour
         Time.timeScale = 0.0f;
         int i = 3;
         TimerWaitText.gameObject.SetActive(true);
-        PauseButton.gameObject.SetActive(false);
+        PauseButton.SetActive(false);
         ScoreTextUI.gameObject.SetActive(false);
         do
         {
@@ -222,7 +222,7 @@ public class GameManager : MonoBehaviour
             i--;
         } while (i > 0);
         TimerWaitText.gameObject.SetActive(false);
-        PauseButton.gameObject.SetActive(true);
+        PauseButton.SetActive(true);
         ScoreTextUI.gameObject.SetActive(true);
 
         Time.timeScale = 1;

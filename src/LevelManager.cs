@@ -442,15 +442,12 @@ public class LevelManager : MonoBehaviour
         }
     }
 
-    private void UpdateStatsOfHit(Circle circle)
+    private void UpdateStatsOfHit(Circle HitPoint)
     {
-
-        Circle HitPoint = (Circle)circle;
-
 
         if (!HitPoint.GetComponentInParent<LogCutPart>() && !HitPoint.hit)
         {
-            HitPointCirlesInGame.Remove(circle);
+            HitPointCirlesInGame.Remove(HitPoint);
             HitPoint.hit = true;
             float Rotation = Mathf.RoundToInt(HitPoint.transform.eulerAngles.z);
 

@@ -34,8 +34,7 @@ public class LogCutPart : MonoBehaviour
         for (int i = 0; i < HitPoints.Length; i++)
         {
             HitPoints[i].transform.SetParent(transform);
-            HitPoints[i].GetComponent<Circle>().StopMovement();
-            HitPoints[i].transform.name = HitPoints[i].transform.name;
+            HitPoints[i].StopMovement();
             GameManager.instance.LevelManager.HitPointCirlesInGame.Remove(HitPoints[i]);
             Pooler.instance.DisablePoolItem(HitPoints[i].gameObject, 3f);
 

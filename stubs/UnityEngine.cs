@@ -159,7 +159,6 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         public Transform transform { get; }
         public bool activeSelf { get; internal set; } = true;
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public GameObject(string name)
