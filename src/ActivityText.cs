@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class ActivityText : MonoBehaviour
 {
     Vector3 StartingPos;
-    Vector3 PostoReach;
+    Vector3 PosToReach;
     Color StartingColor;
     Color ColorToGoTo;
 
@@ -19,8 +19,8 @@ public class ActivityText : MonoBehaviour
         Text = GetComponent<Text>();
         // The rest position is taken once here. Reset returns to it, and the text rises 100 local
         // units above it.
-        StartingPos = PostoReach = transform.localPosition;
-        PostoReach.y += 100;
+        StartingPos = PosToReach = transform.localPosition;
+        PosToReach.y += 100;
         Move = false;
         StartingColor = ColorToGoTo = Text.color;
         ColorToGoTo.a = 0;
@@ -59,11 +59,11 @@ public class ActivityText : MonoBehaviour
             // currentT runs from 0 to 1 over TimeToTake seconds; e.g. TimeToTake 2 at 60 fps adds
             // about 0.0083 per frame.
             currentT += Time.deltaTime / TimeToTake;
-            transform.localPosition = Vector3.Lerp(StartingPos, PostoReach, currentT);
+            transform.localPosition = Vector3.Lerp(StartingPos, PosToReach, currentT);
             Text.color = Color.Lerp(StartingColor, ColorToGoTo, currentT);
 
-            // Lerp clamps t at 1, so the position reaches PostoReach and this check is always met.
-            if (PostoReach.y - transform.localPosition.y < .1f)
+            // Lerp clamps t at 1, so the position reaches PosToReach and this check is always met.
+            if (PosToReach.y - transform.localPosition.y < .1f)
             {
                 Move = false;
                 Active(false);

@@ -5,14 +5,14 @@ public class AdsManager : MonoBehaviour {
 
     public static AdsManager Instance;
 
-    System.Action CallbackOnadsComplete;
+    System.Action CallbackOnAdsComplete;
 
     void Awake()
     {
         Instance = this;
     }
 
-    public void ShowAd(System.Action callbackOnadsComplete = null)
+    public void ShowAd(System.Action callbackOnAdsComplete = null)
     {
         // When no ad is ready, the callback is called right away.
         if (Advertisement.IsReady("video"))
@@ -22,11 +22,11 @@ public class AdsManager : MonoBehaviour {
             // Game time stays frozen while the ad plays; HandleShowResult restores it whatever the
             // result.
             Time.timeScale = 0;
-            CallbackOnadsComplete = callbackOnadsComplete;
+            CallbackOnAdsComplete = callbackOnAdsComplete;
         }
-        else if (callbackOnadsComplete != null)
+        else if (callbackOnAdsComplete != null)
         {
-            callbackOnadsComplete();
+            callbackOnAdsComplete();
         }
     }
 
@@ -47,10 +47,10 @@ public class AdsManager : MonoBehaviour {
         // Time and the callback run for finished, skipped and failed ads alike.
         Time.timeScale = 1;
         
-        if(CallbackOnadsComplete != null)
+        if(CallbackOnAdsComplete != null)
         {
             Debug.Log("CallbackProcessPlay");
-            CallbackOnadsComplete();
+            CallbackOnAdsComplete();
         }
 
     }

@@ -338,10 +338,10 @@ public class GameManager : MonoBehaviour
 
     public void MenuChoppiePress()
     {
-        string a = MenuChoppieAnim.GetCurrentAnimatorClipInfo(0)[0].clip.name;
+        string ClipName = MenuChoppieAnim.GetCurrentAnimatorClipInfo(0)[0].clip.name;
         // Taps trigger the dance only when neither clip is already playing on layer 0, so repeated
         // taps don't restart it.
-        if (a!="Samba Dancing"&&a!="Waving")
+        if (ClipName!="Samba Dancing"&&ClipName!="Waving")
         {
             MenuChoppieAnim.SetTrigger("Menu_Dance");
         }
@@ -410,7 +410,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Lives go from 3 to 0. Losing the first drops Hearts[2] and gives Amount 1. The fill gets
+    /// Lives go from 3 to 0. Losing the first drops Hearts[2] and gives LivesLost 1. The fill gets
     /// color 1 and the background gets color 2, or LastColor if there is none. Needs three hearts
     /// and at least three colors.
     /// </summary>
@@ -421,14 +421,14 @@ public class GameManager : MonoBehaviour
         if (CurrentLives>=0)
         {
             Hearts[CurrentLives].Fall();
-            // Counts lives lost. At 3 the bar is not refilled.
-            int Amount = 3 - CurrentLives;
-            if (Amount<3)
+            // At 3 lives lost the bar is not refilled.
+            int LivesLost = 3 - CurrentLives;
+            if (LivesLost<3)
             {
                 BackgroundSlider.value = BackgroundSlider.maxValue;
                 //change color if needed
-                BackgroundSliderFillImage.color = BackgroundSliderColors[Amount];
-                BackgroundSliderBGImage.color = Amount + 1 <= BackgroundSliderColors.Length - 1 ? BackgroundSliderColors[Amount+1] : LastColor; 
+                BackgroundSliderFillImage.color = BackgroundSliderColors[LivesLost];
+                BackgroundSliderBGImage.color = LivesLost + 1 <= BackgroundSliderColors.Length - 1 ? BackgroundSliderColors[LivesLost+1] : LastColor; 
             }
         }
 

@@ -6,23 +6,23 @@ using UnityEngine.UI;
 public class Heart : MonoBehaviour
 {
     private Vector3 StartingPos;
-    private Rigidbody2D RGB2;
+    private Rigidbody2D RB2D;
     private Image HeartImage;
     private Coroutine DisableStore;
 
 
     private void Start()
     {
-        RGB2 = GetComponent<Rigidbody2D>();
+        RB2D = GetComponent<Rigidbody2D>();
         HeartImage = GetComponent<Image>();
         // Kept kinematic so the heart stays in place until Fall lets physics move it.
-        RGB2.isKinematic = true;
+        RB2D.isKinematic = true;
         StartingPos = transform.position;
     }
 
     public void Fall()
     {
-        RGB2.isKinematic = false;
+        RB2D.isKinematic = false;
         DisableStore = StartCoroutine(DisableInTime());
     }
 
@@ -30,7 +30,7 @@ public class Heart : MonoBehaviour
     {
         yield return new WaitForSeconds(5);
         HeartImage.enabled = false;
-        RGB2.isKinematic = true;
+        RB2D.isKinematic = true;
     }
 
     /// <summary>
@@ -42,8 +42,8 @@ public class Heart : MonoBehaviour
         {
             StopCoroutine(DisableStore);
         }
-        RGB2.isKinematic = true;
-        RGB2.velocity = Vector2.zero;
+        RB2D.isKinematic = true;
+        RB2D.velocity = Vector2.zero;
         transform.position = StartingPos;
         HeartImage.enabled = true;
     }
