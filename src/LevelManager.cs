@@ -157,7 +157,7 @@ public class LevelManager : MonoBehaviour
         }
 
 
-        CutStore.ForEach((Cut) => { StopCoroutine(Cut); });
+        CutStore.ForEach((CutCoroutine) => { StopCoroutine(CutCoroutine); });
         CutStore.Clear();
 
         HitPointCirlesInGame = new List<Circle>();
